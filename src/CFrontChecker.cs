@@ -1,0 +1,26 @@
+using UnityEngine;
+
+public class CFrontChecker : MonoBehaviour {
+	
+	// Use this for initialization
+	void Start () {
+        
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+    void OnTriggerEnter2D(Collider2D other)
+    {
+        if (other.gameObject.tag == "Obstacle")
+        {
+            if (Character.Instance.m_eState == CGAME_STATE.DIE)
+            {
+                return;
+            }
+            other.GetComponent<CLevelIntersectionCar>().SetSortingOrder(-8);
+        }
+    }
+}

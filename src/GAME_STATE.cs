@@ -1,0 +1,7 @@
+public enum GAME_STATE {
+	HOME,
+	WAITING,
+	IDLE,
+	SWITCH,
+	DIE
+}

@@ -1,0 +1,4 @@
+public interface IOGPausable{
+	void OnGamePause();
+	void OnGameResume();
+}

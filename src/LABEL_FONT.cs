@@ -1,0 +1,1 @@
+public enum LABEL_FONT{PRIMARY, SECONDARY};

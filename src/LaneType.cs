@@ -1,0 +1,11 @@
+public enum LaneType{
+	MAIN_ROAD,
+	TWO_LANE,
+	THREE_LANE,
+	ONE_LANE,
+	TRAIN,
+	FIVE_LANE,
+	WATER,
+	PEDESTRIAN,
+	HIGHWAY
+}

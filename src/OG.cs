@@ -1,0 +1,5 @@
+public static class OG
+{
+	public static GameDb db;
+	public static AnalyticsDb analyticsDb;
+}

@@ -1,0 +1,12 @@
+public enum AnchorX {
+    None,
+    Center,
+    Left,
+    Right
+}
+public enum AnchorY {
+    None,
+    Center,
+    Top,
+    Bottom
+}

@@ -1,0 +1,1 @@
+public enum SHOP_TYPE{NORMAL, SUGGESTED};
