@@ -44,6 +44,7 @@ public class CLevelIntersectionCar : MonoBehaviour {
 
     public void SetSortingOrder(int sortingorder)
     {
+        GetComponent<SpriteRenderer>().sortingOrder = sortingorder;
     }
 
     public void SetValues(int sortingorder, float direction)

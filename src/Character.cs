@@ -452,6 +452,8 @@ public class Character : MonoBehaviour
         if (Singleton<OGCrossSell>.Instance.ShowFullAdIfLongerThan(OGConstant.CrossSellFullAdIntervalInSecs))
         {
             Singleton<OGMmediaAd>.Instance.HideBannerAd();
+            Singleton<OGCrossSell>.Instance.onFullAdClosedDelegate = ResetState;
+            Singleton<OGCrossSell>.Instance.onFullAdClickedDelegate = ResetState;
 
             m_eState = CGAME_STATE.AD;
         }

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Xml.Serialization;
 using UnityEngine;
 
@@ -19,4 +20,41 @@ public static class GameCloudConfigModel
 
     // Cross-Sell:
     public const int crossSellImpressions = 3;
+}
+
+/// <summary>
+/// The saved game. The character list starts empty because XmlSerializer adds loaded records to
+/// whatever the constructor put there; the loader tops it up to the ten records the game uses.
+/// </summary>
+public class GameDb
+{
+    public class DCharacter
+    {
+        public int UpgradeBreak;
+        public int UpgradeAcceleration;
+        public int UpgradeHandling;
+        public bool Unlocked;
+        public int best;
+    }
+
+    public class DGame
+    {
+        public bool IsBgmEnable = true;
+        public int Currency;
+        public int BestScore;
+        public int CharacterChosen;
+        public List<DCharacter> Character = new List<DCharacter>();
+        public bool isGiveRateUsBouns;
+    }
+
+    public DGame Game = new DGame();
+
+    public bool CanShowFullAd;
+    public float TotalPlayTime;
+
+    // Time.time of this run and the coins of this round mean nothing in the next run.
+    [XmlIgnore]
+    public float NowPlayTime;
+    [XmlIgnore]
+    public int ThisRoundCurrency;
 }

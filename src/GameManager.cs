@@ -2,6 +2,30 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 
+[System.Serializable]
+public class SShape
+{
+	public string name;
+	public int price;
+	public bool unlocked;
+	public List<Sprite> m_listSprites;
+
+	public Sprite GetShape(int index) {
+		return m_listSprites[index];
+	}
+}
+
+[System.Serializable]
+public class SPattern
+{
+	public List<int> pattern;
+}
+
+[System.Serializable]
+public class SGridSkin
+{
+}
+
 public class GameManager : MonoBehaviour {
 
 	public static GameManager	Instance;
@@ -58,7 +82,7 @@ public class GameManager : MonoBehaviour {
 	private int m_currentAudioDie;
 
 
-	public SSFXHandler m_sfxOK;
+	public CSFXHandler m_sfxOK;
 
 	public GameObject m_objectAnimate;
 	public AudioClip m_audioAnimate;

@@ -10,3 +10,10 @@ public enum AnchorY {
     Top,
     Bottom
 }
+
+public static class OGConstant
+{
+    public const int CrossSellFullAdIntervalInSecs = 180;
+    public const int MMediaSecondsBeforeNextBannerRefresh = 45;
+    public const int MMediaSecondsBeforeNextInterstitial = 90;
+}

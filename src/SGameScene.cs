@@ -36,5 +36,6 @@ public class SGameScene : OGameScene {
 
 	public override void OnButtonUp (OButton button) {
 		Character.Instance.OnButtonUp(button);
+		GameManager.Instance.OnButtonUp(button);
 	}
 }

@@ -319,7 +319,7 @@ public class SResultsPopup : OPopupScene
 
         }
 
-        if (button.m_buttonId == "btn_handling")
+        if (button.m_buttonId == "btn_handling" && Character.Instance.m_listCars[OG.db.Game.CharacterChosen].CanAffordUpgrade(CAR_UPGRADE_TYPE.HANDLING))
         {
             var characterObject = Character.Instance.m_listCars[OG.db.Game.CharacterChosen];
 
@@ -338,7 +338,7 @@ public class SResultsPopup : OPopupScene
 
         }
 
-        if (button.m_buttonId == "btn_break")
+        if (button.m_buttonId == "btn_break" && Character.Instance.m_listCars[OG.db.Game.CharacterChosen].CanAffordUpgrade(CAR_UPGRADE_TYPE.BREAK))
         {
             var characterObject = Character.Instance.m_listCars[OG.db.Game.CharacterChosen];
             characterObject.UpgradeStat(CAR_UPGRADE_TYPE.BREAK);
@@ -356,7 +356,7 @@ public class SResultsPopup : OPopupScene
 
         }
 
-        if (button.m_buttonId == "btn_speed")
+        if (button.m_buttonId == "btn_speed" && Character.Instance.m_listCars[OG.db.Game.CharacterChosen].CanAffordUpgrade(CAR_UPGRADE_TYPE.SPEED))
         {
             var characterObject = Character.Instance.m_listCars[OG.db.Game.CharacterChosen];
             characterObject.UpgradeStat(CAR_UPGRADE_TYPE.SPEED);

@@ -1,0 +1,35 @@
+using UnityEngine;
+using Bellavik;
+
+/// <summary>
+/// Reports presses to the nearest OPopupScene or OGameScene above it.
+/// </summary>
+public class OButton : MonoBehaviour
+{
+    public string m_buttonId;
+
+    protected virtual void OnMouseDown()
+    {
+        MonoBehaviour scene = FindScene();
+        if (scene is OPopupScene) ((OPopupScene)scene).OnButtonDown(this);
+        else if (scene is OGameScene) ((OGameScene)scene).OnButtonDown(this);
+    }
+
+    protected virtual void OnMouseUp()
+    {
+        MonoBehaviour scene = FindScene();
+        if (scene is OPopupScene) ((OPopupScene)scene).OnButtonUp(this);
+        else if (scene is OGameScene) ((OGameScene)scene).OnButtonUp(this);
+    }
+
+    MonoBehaviour FindScene()
+    {
+        for (Transform t = transform; t != null; t = t.parent)
+        {
+            MonoBehaviour scene = t.GetComponent<OPopupScene>();
+            if (scene == null) scene = t.GetComponent<OGameScene>();
+            if (scene != null) return scene;
+        }
+        return null;
+    }
+}
