@@ -46,6 +46,18 @@ public class OGameMgr : Singleton<OGameMgr>
         Time.timeScale = isPaused ? 0 : 1;
     }
 
+    /// <summary>
+    /// Going to the background during play pauses the game behind the pause popup.
+    /// </summary>
+    void OnApplicationPause(bool pauseStatus)
+    {
+        if (pauseStatus && m_shownPopup == null)
+        {
+            SetPaused(true);
+            ShowPopup("SPausePopup");
+        }
+    }
+
     void Update()
     {
         if (Input.GetKeyDown(KeyCode.Escape) && m_shownPopup != null)

@@ -180,4 +180,22 @@ public class CarGameTests
         Assert.False(game.Logged("Highscore Reached"));
         Assert.False(game.Scene.Results.m_enableNewBest);
     }
+
+    [Fact]
+    public void PoolsHandOutTheirCopiesInTurn()
+    {
+        using Game game = new Game();
+        Resources.Register("Cone", new GameObject("Cone"));
+        OObjectMgr pool = Singleton<OObjectMgr>.Instance;
+        pool.AddNewObject("Cone", 2, new GameObject("Cones"));
+        GameObject first = pool.Spawn2D("Cone", new Vector2(1, 2));
+        GameObject second = pool.Spawn2D("Cone", new Vector2(3, 4));
+        Assert.NotSame(first, second);
+        Assert.True(first.activeSelf && second.activeSelf);
+        Assert.Equal(new Vector3(1, 2, 0), first.transform.position);
+        Assert.Same(first, pool.Spawn2D("Cone", new Vector2(5, 6)));
+        Assert.Equal(new Vector3(5, 6, 0), first.transform.position);
+        pool.ResetAll();
+        Assert.False(first.activeSelf || second.activeSelf);
+    }
 }
