@@ -17,15 +17,14 @@ using Random = UnityEngine.Random;
 
 public partial class GameScene
 {
-    public const int CarCount = 4;
-    public const int GridSize = 36;
+    const int CarCount = 4;
+    const int GridSize = 36;
 
     public GameObject Car;
     public Character Character;
     public OGameMgr GameMgr;
     public GameManager GameManager;
     public SResultsPopup Results;
-    public SShopPopup Shop;
 
     readonly TextWriter m_output;
     Transform m_gameScene;
@@ -215,7 +214,7 @@ public partial class GameScene
             LaneType.MAIN_ROAD, LaneType.TWO_LANE, LaneType.FIVE_LANE, LaneType.MAIN_ROAD, LaneType.ONE_LANE, LaneType.THREE_LANE };
         foreach (FieldInfo f in typeof(CLevelManager).GetFields().Where(f => f.Name.StartsWith("m_listDifficulty")))
         {
-            int shift = f.Name.Length;
+            int shift = f.Name.Length; // the lists start at different places in the sequence
             f.SetValue(levels, sequence.Select((_, k) => new SDifficulty
             {
                 lanetype = sequence[(k + shift) % sequence.Length],
@@ -309,12 +308,12 @@ public partial class GameScene
         about.m_toggleBGM = Button<OSpriteToggleButton>("btn_bgm", about.transform);
         Button<OButton>("btn_back", about.transform);
 
-        Shop = Popup<SShopPopup>();
-        foreach (string id in new[] { "btn_left", "btn_right", "btn_buy", "btn_back" }) { Button<OButton>(id, Shop.transform); }
-        Fill(Shop);
-        Results.m_scriptShopPopup = Shop;
+        SShopPopup shop = Popup<SShopPopup>();
+        foreach (string id in new[] { "btn_left", "btn_right", "btn_buy", "btn_back" }) { Button<OButton>(id, shop.transform); }
+        Fill(shop);
+        Results.m_scriptShopPopup = shop;
         Character.m_scriptResultsPopup = Results;
-        Character.m_scriptShopPopup = Shop;
+        Character.m_scriptShopPopup = shop;
 
         SHomePopup home = Popup<SHomePopup>();
         home.m_toggleBGM = Button<OSpriteToggleButton>("btn_bgm", home.transform);

@@ -29,6 +29,7 @@ public class PopupTests
         Assert.StartsWith("LVL 0/20", game.Label(OfferedUpgrade(game) == "btn_handling" ? "TurningLevel" : OfferedUpgrade(game) == "btn_break" ? "BreakLevel" : "SpeedLevel"));
         Assert.Equal("NEW BEST " + OG.db.Game.BestScore, game.Label("m_labelNewBest"));
 
+        Singleton<OGCrossSell>.Instance.ClearData();
         game.Run("tap btn_play", "wait 1");
         Assert.Null(game.Popup);
         Assert.Equal(CGAME_STATE.IDLE, game.Character.m_eState);

@@ -42,7 +42,9 @@ public class ServiceTests
         Assert.Equal(CGAME_STATE.IDLE, game.Character.m_eState);
         Assert.False(Object.FindObjectOfType<OGCrossSellPrefabScript>().adCanvas.activeSelf);
 
-        game.Run("press btn_game", "wait 1", "collide Car", "release", "wait 3", "tap btn_play", "wait 2");
+        game.Run("press btn_game", "wait 1", "collide Car", "release", "wait 3");
+        Singleton<OGCrossSell>.Instance.ClearData();
+        game.Run("tap btn_play", "wait 2");
         MmediaAdAgent.OnAdShown -= shown;
         Assert.Equal(CGAME_STATE.IDLE, game.Character.m_eState);
         Assert.Equal(1, bannersShown);
