@@ -40,21 +40,19 @@ public class PopupTests
     public void UpgradesOnlyWhenTheCoinsCoverThePrice()
     {
         using Game game = Crashed(coins: 5);
-        string upgrade = OfferedUpgrade(game);
+        string[] upgrades = { "btn_handling", "btn_break", "btn_speed" };
+        foreach (GameObject offer in game.Scene.Results.m_listButtonsUpgrades) { offer.SetActive(true); }
         CCar car = game.Character.m_listCars[0];
-        game.Run("tap " + upgrade);
+        foreach (string upgrade in upgrades) { game.Run("tap " + upgrade, "tap " + upgrade); }
         Assert.Equal(5, OG.db.Game.Currency);
-        Assert.Equal(1, car.breakUp_Count + car.acceUp_Count + car.handlingUp_Count);
+        Assert.Equal(new[] { 1, 1, 1 }, new[] { car.handlingUp_Count, car.breakUp_Count, car.acceUp_Count });
 
-        game.Run("tap " + upgrade);
-        Assert.Equal(5, OG.db.Game.Currency);
-        Assert.Equal(1, car.breakUp_Count + car.acceUp_Count + car.handlingUp_Count);
-
-        game.Run("tap btn_gold", "tap " + upgrade);
-        Assert.Equal(100000 - 10, OG.db.Game.Currency);
-        Assert.Equal(2, car.breakUp_Count + car.acceUp_Count + car.handlingUp_Count);
-        Assert.Contains("LVL 2/20", Host.SceneObjects.Where(go => go.activeInHierarchy && go.GetComponent<TextMesh>() != null).Select(go => go.GetComponent<TextMesh>().text));
-        Assert.Contains(">2</Upgrade", File.ReadAllText(Game.Data("Datastores/GameDb.xml")));
+        game.Run("tap btn_gold");
+        foreach (string upgrade in upgrades) { game.Run("tap " + upgrade); }
+        Assert.Equal(100000 - 30, OG.db.Game.Currency);
+        Assert.Equal(new[] { 2, 2, 2 }, new[] { car.handlingUp_Count, car.breakUp_Count, car.acceUp_Count });
+        Assert.Equal("LVL 2/20", game.Label("BreakLevel"));
+        Assert.Contains("<UpgradeBreak>2</UpgradeBreak>", File.ReadAllText(Game.Data("Datastores/GameDb.xml")));
     }
 
     [Fact]
