@@ -65,9 +65,9 @@ public partial class GameScene
         return typeof(T) == typeof(Transform) ? (T)(Component)go.transform : go.AddComponent<T>();
     }
 
-    static UnityEngine.Sprite Art(string name)
+    static Sprite Art(string name)
     {
-        return UnityEngine.Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
+        return Sprite.Create(new Texture2D(4, 4) { name = name }, new Rect(0, 0, 4, 4), new Vector2(0.5f, 0.5f));
     }
 
     static AudioClip Clip(string name)
@@ -92,7 +92,7 @@ public partial class GameScene
         return button;
     }
 
-    static GameObject Sprite(string name, Transform parent)
+    static GameObject Piece(string name, Transform parent)
     {
         return Add<SpriteRenderer>(name, parent).gameObject;
     }
@@ -105,11 +105,11 @@ public partial class GameScene
             object value = f.GetValue(script);
             if (value != null && !(value is Object o && o == null)) { continue; }
             Type t = f.FieldType;
-            if (t == typeof(UnityEngine.Sprite)) { value = Art(f.Name); }
+            if (t == typeof(Sprite)) { value = Art(f.Name); }
             else if (t == typeof(AudioClip)) { value = Clip(f.Name); }
             else if (t == typeof(OLabel)) { value = Label(f.Name, script.transform); }
-            else if (t == typeof(GameObject)) { value = Sprite(f.Name, script.transform); }
-            else if (t == typeof(SpriteRenderer)) { value = Sprite(f.Name, script.transform).GetComponent<SpriteRenderer>(); }
+            else if (t == typeof(GameObject)) { value = Piece(f.Name, script.transform); }
+            else if (t == typeof(SpriteRenderer)) { value = Piece(f.Name, script.transform).GetComponent<SpriteRenderer>(); }
             else if (t == typeof(List<AudioClip>)) { value = new List<AudioClip> { Clip(f.Name + "1"), Clip(f.Name + "2") }; }
             else if (t == typeof(CSFXHandler)) { value = new CSFXHandler { m_listAudio = new List<AudioClip> { Clip(f.Name + "1"), Clip(f.Name + "2") } }; }
             else { continue; }
@@ -161,7 +161,7 @@ public partial class GameScene
         {
             Character.m_listCars.Add(new CCar
             {
-                sprite = Sprite("car" + i, Character.m_scriptDimensionHandler.transform), name = "CAR " + (i + 1), price = prices[i], count = i,
+                sprite = Piece("car" + i, Character.m_scriptDimensionHandler.transform), name = "CAR " + (i + 1), price = prices[i], count = i,
                 spriteTexture = Art("car" + i), engineAudio = Clip("engine" + i),
                 breakDefault_Value = 10, breakUp_Magnitude = 3, breakUp_Price = 10,
                 acceDefault_Value = 100 + 10 * i, acceUp_Magnitude = 10, acceUp_Price = 10,
@@ -176,7 +176,7 @@ public partial class GameScene
             particles.gameObject.AddComponent<Renderer>();
             typeof(Character).GetField(part).SetValue(Character, particles);
         }
-        Character.m_objectTitleName = Sprite("Title", null);
+        Character.m_objectTitleName = Piece("Title", null);
         Character.m_objectTitleName.AddComponent<FJBlinker>();
         Character.m_spriteRendererLeft = Add<SpriteRenderer>("TutorialLeft", null);
         Character.m_spriteRendererRight = Add<SpriteRenderer>("TutorialRight", null);
@@ -185,7 +185,7 @@ public partial class GameScene
             arrow.gameObject.AddComponent<FJHorizontaler>();
             arrow.gameObject.AddComponent<FJBlinker>();
         }
-        Character.m_objectBestIndicator = Sprite("BestIndicator", null);
+        Character.m_objectBestIndicator = Piece("BestIndicator", null);
 
         Camera camera = Add<Camera>("Main Camera", null);
         camera.orthographicSize = 8;
@@ -251,7 +251,7 @@ public partial class GameScene
                 if (train)
                 {
                     CTrain light = car.gameObject.AddComponent<CTrain>();
-                    light.m_stopLight = Sprite("StopLight", level.transform).GetComponent<SpriteRenderer>();
+                    light.m_stopLight = Piece("StopLight", level.transform).GetComponent<SpriteRenderer>();
                     Fill(light);
                 }
                 Fill(car);
@@ -262,14 +262,14 @@ public partial class GameScene
         level.m_listCoins = new List<GameObject>();
         for (int k = 0; k < 2; k++)
         {
-            GameObject coin = Sprite("Coin", level.transform);
+            GameObject coin = Piece("Coin", level.transform);
             coin.transform.localPosition = new Vector3(-0.75f - 0.5f * k, level.m_height / 2, 0);
             coin.AddComponent<Collider2D>();
             coin.AddComponent<CCoinChecker>();
             level.m_listCoins.Add(coin);
         }
         level.m_listCoinCollection = new List<GameObject>(level.m_listCoins);
-        GameObject barricade = Sprite("Barricade", level.transform);
+        GameObject barricade = Piece("Barricade", level.transform);
         barricade.tag = "ObstacleDie";
         barricade.AddComponent<Collider2D>();
         level.m_listBarricade = new List<GameObject> { barricade };
@@ -295,9 +295,9 @@ public partial class GameScene
             typeof(SResultsPopup).GetField("m_label" + label + "Price").SetValue(Results, Label(label + "Price", group));
             Results.m_listButtonsUpgrades.Add(group.gameObject);
         }
-        Results.m_objectEarn = Sprite("Earn", Results.transform);
+        Results.m_objectEarn = Piece("Earn", Results.transform);
         Results.m_labelEarn = Label("m_labelEarn", Results.m_objectEarn.transform);
-        Results.m_objectNewBest = Sprite("NewBest", Results.transform);
+        Results.m_objectNewBest = Piece("NewBest", Results.transform);
         Results.m_labelNewBest = Label("m_labelNewBest", Results.m_objectNewBest.transform);
         Results.m_listButtonsEarn = new[] { "btn_watch", "btn_rateUs1", "btn_rateUs2" }.Select(id => Button<OButton>(id, Results.transform).gameObject).ToList();
         Results.m_objectPlay = Button<OButton>("btn_play", Results.transform).gameObject;
@@ -319,7 +319,7 @@ public partial class GameScene
         home.m_toggleBGM = Button<OSpriteToggleButton>("btn_bgm", home.transform);
         home.m_toggleSFX = Button<OSpriteToggleButton>("btn_sfx", home.transform);
         home.m_objectPlay = GridObject(Button<OButton>("btn_play", home.transform).gameObject);
-        home.m_listUIAnimate = Enumerable.Range(0, 4).Select(i => Sprite("ui" + i, home.transform)).ToList();
+        home.m_listUIAnimate = Enumerable.Range(0, 4).Select(i => Piece("ui" + i, home.transform)).ToList();
         foreach (string id in new[] { "btn_shop", "btn_aboutScreen", "btn_debug" }) { Button<OButton>(id, home.transform); }
         Fill(home);
 
@@ -341,11 +341,11 @@ public partial class GameScene
     static SGridObject GridObject(GameObject go)
     {
         SGridObject grid = go.AddComponent<SGridObject>();
-        grid.main = Sprite("main", go.transform).GetComponent<SpriteRenderer>();
-        grid.shadow = Sprite("shadow", go.transform).GetComponent<SpriteRenderer>();
+        grid.main = Piece("main", go.transform).GetComponent<SpriteRenderer>();
+        grid.shadow = Piece("shadow", go.transform).GetComponent<SpriteRenderer>();
         grid.check = Label("check", go.transform);
         grid.wrong = Label("wrong", go.transform);
-        grid.m_listFaces = Enumerable.Range(0, 5).Select(i => Sprite("face" + i, go.transform)).ToList();
+        grid.m_listFaces = Enumerable.Range(0, 5).Select(i => Piece("face" + i, go.transform)).ToList();
         Fill(grid);
         return grid;
     }
@@ -356,10 +356,10 @@ public partial class GameScene
     {
         Transform scene = m_gameScene;
         GameManager = Add<GameManager>("GameManager", scene);
-        GameManager.m_objectGameUI = Sprite("GameUI", scene);
-        GameManager.m_objectTopUI = Sprite("TopUI", scene);
-        GameManager.m_objectResultsUI = Sprite("ResultsUI", scene);
-        GameManager.m_objectRootTimer = Sprite("RootTimer", GameManager.m_objectGameUI.transform);
+        GameManager.m_objectGameUI = Piece("GameUI", scene);
+        GameManager.m_objectTopUI = Piece("TopUI", scene);
+        GameManager.m_objectResultsUI = Piece("ResultsUI", scene);
+        GameManager.m_objectRootTimer = Piece("RootTimer", GameManager.m_objectGameUI.transform);
         GameManager.m_labelTimer = Label("m_labelTimer", GameManager.m_objectRootTimer.transform);
         foreach (string label in new[] { "m_labelScore", "m_labelTutorial", "m_labelBest", "m_labelMessage", "m_labelCurrency" })
         {
@@ -373,7 +373,7 @@ public partial class GameScene
         int[] prices = { 0, 4, 40, 80 };
         for (int i = 0; i < prices.Length; i++)
         {
-            GameManager.m_listShapes.Add(new SShape { name = "shape" + i, price = prices[i], m_listSprites = new List<UnityEngine.Sprite> { Art("shape" + i), Art("shape" + i + "b") } });
+            GameManager.m_listShapes.Add(new SShape { name = "shape" + i, price = prices[i], m_listSprites = new List<Sprite> { Art("shape" + i), Art("shape" + i + "b") } });
         }
         GameManager.m_listPatterns = new List<SPattern> { new SPattern { pattern = new List<int> { 0, 1, 2 } }, new SPattern { pattern = new List<int> { 2, 1, 0 } } };
         GameManager.m_listGridSkin = new List<SGridSkin> { new SGridSkin() };
