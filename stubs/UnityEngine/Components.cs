@@ -76,9 +76,8 @@ namespace UnityEngine
     public class ParticleSystem : Component
     {
         public float emissionRate = 10;
-        public int particleCount;
 
-        public void Clear() { particleCount = 0; }
+        public void Clear() { }
     }
 
     /// <summary>An orthographic camera: viewport (0,0)-(1,1) covers 2 * orthographicSize in height around its position.</summary>
@@ -104,11 +103,9 @@ namespace UnityEngine
 
     public class AudioClip : Object
     {
-        public float length { get; private set; }
-
         public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
         {
-            return new AudioClip { name = name, length = (float)lengthSamples / frequency };
+            return new AudioClip { name = name };
         }
     }
 
@@ -127,12 +124,9 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
-
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { name = texture.name };
         }
     }
 

@@ -106,8 +106,6 @@ namespace UnityEngine
             return default(T);
         }
 
-        public bool CompareTag(string tag) { return this.tag == tag; }
-
         public void SendMessage(string methodName, object value = null) { Host.SendMessage(this, methodName, value); }
     }
 
@@ -124,7 +122,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
-        public bool CompareTag(string tag) { return m_gameObject.CompareTag(tag); }
         public void SendMessage(string methodName, object value = null) { m_gameObject.SendMessage(methodName, value); }
     }
 
@@ -146,10 +143,6 @@ namespace UnityEngine
         public Vector3 eulerAngles { get { return localEulerAngles; } set { localEulerAngles = value; } }
 
         public Transform parent { get { return m_parent; } set { SetParent(value); } }
-
-        public int childCount { get { return m_children.Count; } }
-
-        public Transform GetChild(int index) { return m_children[index]; }
 
         public Transform Find(string childName)
         {
