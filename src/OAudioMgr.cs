@@ -26,7 +26,6 @@ public class OAudioMgr : Singleton<OAudioMgr>
     public void PlayBGM(AudioClip clip, bool loop)
     {
         Play(m_listSources[0], clip, loop, 1);
-        m_listSources[0].mute = !m_isBGMEnabled;
     }
 
     public void PlaySFX(AudioClip clip)
