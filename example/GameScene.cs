@@ -199,6 +199,7 @@ public partial class GameScene
         {
             typeof(Character).GetField(label).SetValue(Character, Label(label, hud));
         }
+        Character.m_objectNearMiss.GetComponent<TextMesh>().text = "NEAR MISS!";
         Fill(Character);
 
         CLevelManager levels = Add<CLevelManager>("LevelManager", null);
@@ -341,7 +342,7 @@ public partial class GameScene
     static SGridObject GridObject(GameObject go)
     {
         SGridObject grid = go.AddComponent<SGridObject>();
-        grid.main = Piece("main", go.transform).GetComponent<SpriteRenderer>();
+        grid.main = go.GetComponent<SpriteRenderer>();
         grid.shadow = Piece("shadow", go.transform).GetComponent<SpriteRenderer>();
         grid.check = Label("check", go.transform);
         grid.wrong = Label("wrong", go.transform);
@@ -363,7 +364,9 @@ public partial class GameScene
         GameManager.m_labelTimer = Label("m_labelTimer", GameManager.m_objectRootTimer.transform);
         foreach (string label in new[] { "m_labelScore", "m_labelTutorial", "m_labelBest", "m_labelMessage", "m_labelCurrency" })
         {
-            typeof(GameManager).GetField(label).SetValue(GameManager, Label(label, GameManager.m_objectTopUI.transform));
+            // the score and the message sit beside the grid, since the game hides TopUI during play
+            GameObject parent = label == "m_labelScore" || label == "m_labelMessage" ? GameManager.m_objectGameUI : GameManager.m_objectTopUI;
+            typeof(GameManager).GetField(label).SetValue(GameManager, Label(label, parent.transform));
         }
         GameManager.m_buttonRetry = Button<OButton>("btn_retry", GameManager.m_objectResultsUI.transform).gameObject;
         GameManager.m_buttonHome = Button<OButton>("btn_setting", scene).gameObject;

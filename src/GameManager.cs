@@ -372,12 +372,10 @@ public class GameManager : MonoBehaviour {
 			shapeObject.Reset();
 			if(patternIndex > gridsize * gridsize - 1) {
 				shapeObject.main.gameObject.SetActive(false);
-				shapeObject.gameObject.SetActive(false);
 				patternIndex++;
 				continue;
 			}
 
-			shapeObject.gameObject.SetActive(true);
 			shapeObject.gameObject.GetComponent<OSpriteButton>().DisableNoSprite(false);
 			
 			shapeObject.transform.localPosition = new Vector3(posOffset * (patternIndex % gridsize) + xOffset, -posOffsetY * (patternIndex / gridsize) + yOffset, 0);

@@ -1,7 +1,7 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's start: loads the saved game and analytics data into OG, then starts analytics,
+/// The game's start: loads the saved game and analytics data into OG, applies the saved sound setting, then starts analytics,
 /// cross-sell and ads. The scene fills in the keys, ad ids and the cross-sell server host.
 /// </summary>
 public class OGRoot : MonoBehaviour
@@ -23,6 +23,8 @@ public class OGRoot : MonoBehaviour
         {
             OG.db.Game.Character.Add(new GameDb.DCharacter());
         }
+        Singleton<OAudioMgr>.Instance.SetEnabledBGM(OG.db.Game.IsBgmEnable);
+        Singleton<OAudioMgr>.Instance.SetEnabledSFX(OG.db.Game.IsBgmEnable);
         OG.analyticsDb = Singleton<OGDatastore>.Instance.GetModel<AnalyticsDb>() as AnalyticsDb;
 
         Singleton<OGAnalytics>.Instance.InitLocalytics(m_localyticsAppKey);

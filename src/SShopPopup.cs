@@ -52,6 +52,7 @@ public class SShopPopup : OPopupScene
         CCar car = Character.Instance.m_listCars[m_currentIndex];
         if (car.unlocked)
         {
+            OG.db.Game.CharacterChosen = m_currentIndex;
             Character.Instance.ChooseCar(m_currentIndex);
         }
         else if (OG.db.Game.Currency >= car.price)

@@ -21,12 +21,17 @@ public class CarGameTests
     }
 
     [Fact]
-    public void DrivingAcceleratesToTheMaximumSteersAndBrakes()
+    public void DrivingAcceleratesToTheMaximumSteersAndBrakesWithTheEnginePitch()
     {
         using Game game = new Game();
-        game.Round().Run("press btn_game", "wait 4");
+        game.Round();
+        AudioSource engine = Singleton<OAudioMgr>.Instance.GetComponents<AudioSource>()[0];
+        Assert.Same(game.Character.m_listCars[0].engineAudio, engine.clip);
+        Assert.True(engine.loop && engine.isPlaying);
+        game.Run("press btn_game", "wait 4");
         Assert.Equal(CGAME_STATE.ACCELERATE, game.Character.m_eState);
         Assert.InRange(game.Body.velocity.y, 8f, 8.2f);
+        Assert.InRange(engine.pitch, 1.9f, 2.1f);
         Assert.Equal(Character.m_currentScore + "m", game.Label("m_labelScore"));
         Assert.True(Character.m_currentScore > 10);
         Assert.True(game.Find("Main Camera").transform.position.y > -20);
@@ -39,6 +44,7 @@ public class CarGameTests
         Assert.Equal(CGAME_STATE.STOP, game.Character.m_eState);
         Assert.True(game.Body.drag > 10);
         Assert.True(game.Body.velocity.y < 1);
+        Assert.InRange(engine.pitch, 1f, 1.1f);
     }
 
     [Fact]
@@ -66,7 +72,7 @@ public class CarGameTests
 
         game.Run("leave Car nearmiss");
         Assert.Equal(value + 2, OG.db.Game.Currency);
-        Assert.True(game.Character.m_objectNearMiss.gameObject.activeSelf);
+        Assert.Equal("NEAR MISS!", game.Label("m_objectNearMiss"));
 
         game.Run("release", "wait 3", "leave Car nearmiss");
         Assert.Equal(value + 2, OG.db.Game.Currency);

@@ -88,7 +88,7 @@ public class MenuTests
         for (int score = 1; score <= 5; score++)
         {
             game.Run("tap grid " + Different(game), "wait 1");
-            Assert.Equal(score.ToString(), Text(game.Scene.GameManager.m_labelScore));
+            Assert.Equal(score.ToString(), game.Label("m_labelScore"));
         }
         Assert.Equal(9, ActiveGridCells(game));
 
@@ -102,6 +102,7 @@ public class MenuTests
         game.Run("tap btn_retry", "wait 1");
         Assert.Equal(GAME_STATE.WAITING, game.Scene.GameManager.m_eState);
         Assert.Equal(4, ActiveGridCells(game));
+        Assert.All(game.Scene.GameManager.m_listShapeButtons, grid => Assert.Equal(Color.white, grid.GetComponent<SpriteRenderer>().color));
         game.Scene.GameMgr.HidePopup();
         game.Run("tap btn_shop", "wait 0.5");
         Assert.Equal("SShopPopup", game.Popup);
@@ -112,9 +113,10 @@ public class MenuTests
     {
         using Game game = Home();
         game.Run("tap btn_play", "wait 1.5");
-        game.Run("tap grid " + Different(game), "wait 11");
-        Assert.Equal("TIME OUT!", Text(game.Scene.GameManager.m_labelMessage));
-        game.Run("wait 2");
+        game.Run("tap grid " + Different(game), "wait 8.5");
+        Assert.Equal("TIME OUT!", game.Label("m_labelMessage"));
         Assert.Equal(GAME_STATE.DIE, game.Scene.GameManager.m_eState);
+        game.Run("wait 6");
+        Assert.True(game.Scene.GameManager.m_objectResultsUI.activeSelf);
     }
 }

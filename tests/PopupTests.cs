@@ -125,30 +125,37 @@ public class PopupTests
         Assert.Equal("OWNED", game.Label("m_labelPrice"));
         Assert.Contains("<Unlocked>true</Unlocked>", File.ReadAllText(Game.Data("Datastores/GameDb.xml")).Split("<DCharacter>")[2]);
 
+        OG.db.Game.Character[0].UpgradeBreak = OG.db.Game.Character[0].UpgradeHandling = OG.db.Game.Character[0].UpgradeAcceleration = 1;
         game.Run("tap btn_buy");
         Assert.Equal("CHOSEN", game.Label("m_labelPrice"));
         Assert.Equal(1, OG.db.Game.CharacterChosen);
 
         game.Run("key escape");
         Assert.Equal("SResultsPopup", game.Popup);
+        Assert.StartsWith("LVL 0/20", game.Label(OfferedUpgrade(game) == "btn_handling" ? "TurningLevel" : OfferedUpgrade(game) == "btn_break" ? "BreakLevel" : "SpeedLevel"));
         game.Run("wait 1", "tap btn_play", "wait 1");
         Assert.True(game.Character.m_listCars[1].sprite.activeSelf);
         Assert.False(game.Character.m_listCars[0].sprite.activeSelf);
     }
 
     [Fact]
-    public void AboutSoundToggleMutesAndIsSaved()
+    public void AboutSoundToggleMutesAndIsSavedForTheNextStart()
     {
-        using Game game = Crashed();
-        game.Run("tap btn_settings", "tap btn_bgm");
-        AudioSource[] sources = Singleton<OAudioMgr>.Instance.GetComponents<AudioSource>();
-        Assert.All(sources, source => Assert.True(source.mute));
-        Assert.False(OG.db.Game.IsBgmEnable);
-        Assert.Contains("<IsBgmEnable>false</IsBgmEnable>", File.ReadAllText(Game.Data("Datastores/GameDb.xml")));
+        using (Game first = Crashed())
+        {
+            first.Run("tap btn_settings", "tap btn_bgm");
+            AudioSource[] sources = Singleton<OAudioMgr>.Instance.GetComponents<AudioSource>();
+            Assert.All(sources, source => Assert.True(source.mute));
+            Assert.False(OG.db.Game.IsBgmEnable);
+            Assert.Contains("<IsBgmEnable>false</IsBgmEnable>", File.ReadAllText(Game.Data("Datastores/GameDb.xml")));
 
-        game.Run("tap btn_bgm");
-        Assert.All(sources, source => Assert.False(source.mute));
-        game.Run("key escape");
-        Assert.Equal("SResultsPopup", game.Popup);
+            first.Run("tap btn_bgm");
+            Assert.All(sources, source => Assert.False(source.mute));
+            first.Run("tap btn_bgm", "key escape");
+            Assert.Equal("SResultsPopup", first.Popup);
+        }
+        using Game game = new Game(keepData: true);
+        game.Round();
+        Assert.All(Singleton<OAudioMgr>.Instance.GetComponents<AudioSource>(), source => Assert.True(source.mute));
     }
 }

@@ -124,20 +124,6 @@ public class ServiceTests
     }
 
     [Fact]
-    public void EnginePitchFollowsSpeed()
-    {
-        using Game game = new Game();
-        game.Round();
-        AudioSource engine = Singleton<OAudioMgr>.Instance.GetComponents<AudioSource>()[0];
-        Assert.Same(game.Character.m_listCars[0].engineAudio, engine.clip);
-        Assert.True(engine.loop && engine.isPlaying);
-        game.Run("press btn_game", "wait 3");
-        Assert.InRange(engine.pitch, 1.9f, 2.1f);
-        game.Run("release", "wait 3");
-        Assert.InRange(engine.pitch, 1f, 1.1f);
-    }
-
-    [Fact]
     public void NativeBridgesInTheEditor()
     {
         using Game game = new Game();

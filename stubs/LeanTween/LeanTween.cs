@@ -8,7 +8,7 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum LeanTweenType { notUsed, linear, easeOutQuad, easeInCubic, easeOutCubic, easeInElastic, easeOutElastic, easeSpring }
+public enum LeanTweenType { easeOutQuad, easeInCubic, easeOutCubic, easeInElastic, easeOutElastic, easeSpring }
 
 public class LTDescr
 {

@@ -130,7 +130,7 @@ namespace UnityEngine
         }
     }
 
-    public enum TextureFormat { RGB24, RGBA32, ARGB32 }
+    public enum TextureFormat { RGB24 }
 
     /// <summary>A texture that knows only its size: screen reads are blank, PNGs are blank images of that size.</summary>
     public class Texture2D : Object

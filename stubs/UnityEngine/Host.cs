@@ -226,14 +226,6 @@ namespace UnityEngine
             return co;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner)
-        {
-            foreach (Coroutine co in s_coroutines)
-            {
-                if (co.m_owner == (Object)owner) { co.m_done = true; }
-            }
-        }
-
         static void Advance(Coroutine co)
         {
             co.m_lastFrame = Time.frameCount;

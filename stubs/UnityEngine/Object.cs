@@ -33,8 +33,6 @@ namespace UnityEngine
 
         public override string ToString() { return name; }
 
-        public static Object Instantiate(Object original) { return Host.Instantiate(original); }
-
         public static T Instantiate<T>(T original) where T : Object { return (T)Host.Instantiate(original); }
 
         public static void Destroy(Object obj) { Host.Destroy(obj); }
@@ -52,8 +50,6 @@ namespace UnityEngine
 
         public string tag = "Untagged";
         public int layer;
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {
@@ -119,7 +115,6 @@ namespace UnityEngine
         public string tag { get { return m_gameObject.tag; } set { m_gameObject.tag = value; } }
 
         public T GetComponent<T>() { return m_gameObject.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return m_gameObject.GetComponent(type); }
         public T[] GetComponents<T>() { return m_gameObject.GetComponents<T>(); }
         public T GetComponentInParent<T>() { return m_gameObject.GetComponentInParent<T>(); }
         public void SendMessage(string methodName, object value = null) { m_gameObject.SendMessage(methodName, value); }
@@ -196,7 +191,6 @@ namespace UnityEngine
             return StartCoroutine((IEnumerator)method.Invoke(this, null));
         }
 
-        public void StopAllCoroutines() { Host.StopCoroutines(this); }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
