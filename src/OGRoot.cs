@@ -1,8 +1,9 @@
 using UnityEngine;
 
 /// <summary>
-/// The game's start: loads the saved game and analytics data into OG, applies the saved sound setting, then starts analytics,
-/// cross-sell and ads. The scene fills in the keys, ad ids and the cross-sell server host.
+/// The game's start: loads the saved game and analytics data into OG, applies the saved sound
+/// setting, then starts analytics, cross-sell and ads. The scene fills in the keys, ad ids and the
+/// cross-sell server host.
 /// </summary>
 public class OGRoot : MonoBehaviour
 {

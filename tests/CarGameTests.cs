@@ -121,7 +121,7 @@ public class CarGameTests
     {
         using Game game = new Game();
         game.Round();
-        GameObject train = Host.SceneObjects.First(go => go.activeInHierarchy && go.name == "Train");
+        GameObject train = game.Find("Train");
         CTrain light = train.GetComponent<CTrain>();
         train.transform.localPosition = new Vector3(-35, 0, 0);
         game.Run("wait 0.05");
@@ -140,7 +140,7 @@ public class CarGameTests
     {
         using Game game = new Game();
         game.Round();
-        GameObject car = Host.SceneObjects.First(go => go.activeInHierarchy && go.name == "Car");
+        GameObject car = game.Find("Car");
         Collider2D other = car.GetComponent<Collider2D>();
         Transform player = game.Scene.Car.transform;
         player.Find("front").SendMessage("OnTriggerEnter2D", other);
