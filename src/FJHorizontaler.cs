@@ -1,6 +1,7 @@
 /*
  * Slides the object sideways by 0.5 units every 0.5 seconds with chained LeanTween moves,
- * restarting whenever it is enabled; isLeft picks the first direction.
+ * restarting from the position saved in Awake whenever it is enabled; isLeft picks the first
+ * direction.
  */
 using UnityEngine;
 
@@ -8,8 +9,17 @@ public class FJHorizontaler : MonoBehaviour
 {
     public bool isLeft = true;
 
+    Vector3 m_initialPosition;
+
+    void Awake()
+    {
+        m_initialPosition = transform.localPosition;
+    }
+
     void OnEnable()
     {
+        transform.localPosition = m_initialPosition;
+
         LeanTween.cancel(gameObject);
 
         if (isLeft)

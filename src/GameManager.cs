@@ -332,7 +332,7 @@ public class GameManager : MonoBehaviour {
 		m_didSuggest = false;
 
 
-		m_labelTimer.UpdateLabel("" + m_currentTime);
+		m_labelTimer.UpdateLabel("" + m_currentTime.ToString("0"));
 		m_currentShape = m_listShapes[m_currentShapeIndex % m_listShapes.Count];
 		
 		m_currentDifferentIndex = -1;

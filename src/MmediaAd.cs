@@ -49,7 +49,11 @@ public class MmediaAd
 
 		public void Call(string methodName, string signature, object arg) {
 			System.IntPtr methodId = AndroidJNI.GetMethodID (_plugin.GetRawClass (), methodName, signature);
-			AndroidJNI.CallObjectMethod(_plugin.GetRawObject(), methodId, AndroidJNIHelper.CreateJNIArgArray(new object[]{ arg }));
+			object[] args = new object[]{ arg };
+			jvalue[] jniArgs = AndroidJNIHelper.CreateJNIArgArray(args);
+			System.IntPtr result = AndroidJNI.CallObjectMethod(_plugin.GetRawObject(), methodId, jniArgs);
+			AndroidJNIHelper.DeleteJNIArgArray(args, jniArgs);
+			AndroidJNI.DeleteLocalRef(result);
 		}
 
 		public ReturnType Call<ReturnType>(string methodName, params object[] args) {

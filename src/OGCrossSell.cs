@@ -570,6 +570,11 @@ public class OGCrossSell : Singleton<OGCrossSell>, IOGCrossSell
                             byte[] bytes = File.ReadAllBytes(filePath);
                             var tex = new Texture2D(2, 2, TextureFormat.RGB24, false);
                             tex.LoadImage(bytes);
+                            if (cachedSprite != null)
+                            {
+                                Destroy(cachedSprite.texture);
+                                Destroy(cachedSprite);
+                            }
                             cachedSprite = Sprite.Create(tex, new Rect(0, 0, tex.width, tex.height), new Vector2(0.5f, 0.5f));
                             cachedSpriteHash = csApp.appData.sku + csApp.appData.fullAdHash;
 
@@ -721,8 +726,8 @@ public class OGCrossSell : Singleton<OGCrossSell>, IOGCrossSell
         foreach (var app in crossableCsApps)
         {
             // This one only checks for full image for now, we are not adding display flow for interstitial image yet.
-            string imageUrl = app.appConfig.fullAdPortraitUrl;
-            string imageHash = app.appConfig.fullAdPortraitHash;
+            string imageUrl = isPortrait ? app.appConfig.fullAdPortraitUrl : app.appConfig.fullAdLandscapeUrl;
+            string imageHash = isPortrait ? app.appConfig.fullAdPortraitHash : app.appConfig.fullAdLandscapeHash;
             if (imageUrl == null || imageUrl.Length == 0)
             {
                 Debug.LogWarningFormat("In OGCrossSell.DownloadAdImagesIfNeeded() - imageUrl of [ {0} ] is empty in config.\nVerify OGServer cross sell config.", app.appConfig.sku);
@@ -766,7 +771,10 @@ public class OGCrossSell : Singleton<OGCrossSell>, IOGCrossSell
                     // Update dictionary/local DB
                     app.appData.fullAdHash = imageHash;
                     app.appData.fullAdFilename = filename;
-                    app.appData.status = CsAppStatus.ReadyToServe;
+                    if (app.appData.status != CsAppStatus.LimitReached)
+                    {
+                        app.appData.status = CsAppStatus.ReadyToServe;
+                    }
 
                     downloadCount++;
 

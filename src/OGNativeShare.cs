@@ -5,15 +5,17 @@ using System.Collections.Generic;
 public class OGNativeShare : Singleton<OGNativeShare>, IOGNativeShare
 {
     static AndroidJavaObject jo;
-    readonly string screenshotFilePath = Application.persistentDataPath + "/Screenshot.png";
+    string screenshotFilePath { get { return Application.persistentDataPath + "/Screenshot.png"; } }
 
     void Awake()
     {
         //Android Shared
+        #if UNITY_ANDROID
         if (!Application.isEditor)
         {
             jo = new AndroidJavaObject("com.rentelor.plugins.OGNativeShare");
         }
+        #endif
     }
 
     public void TakeScreenshot()
@@ -95,10 +97,12 @@ public class OGNativeShare : Singleton<OGNativeShare>, IOGNativeShare
 
     void ShareCustomImageImplement(string msg, string link, string imageFilePath)
     {
+        #if UNITY_ANDROID
         if (!Application.isEditor)
         {
             string messageLink = msg + "\n"  + link;            
             jo.Call("shareMsgAndPhoto", messageLink, imageFilePath);
         }
+        #endif
     }
 }

@@ -75,7 +75,7 @@ public class SGridObject : MonoBehaviour {
 	}
 
 	void SpawnFinish() {
-		m_isSpawning = true;
+		m_isSpawning = false;
 
 		if(m_mustPulsate) {
 			m_mustPulsate = false;

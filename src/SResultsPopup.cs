@@ -323,11 +323,10 @@ public class SResultsPopup : OPopupScene
         {
             var characterObject = Character.Instance.m_listCars[OG.db.Game.CharacterChosen];
 
+            OG.analyticsDb.playerAttributes.coinsUsed += characterObject.GetHandlingPrice();
             characterObject.UpgradeStat(CAR_UPGRADE_TYPE.HANDLING);
             m_labelTurningLevel.UpdateLabel("LVL " + characterObject.handlingUp_Count + "/20");
             m_labelTurningPrice.UpdateLabel(characterObject.GetHandlingPrice());
-
-            OG.analyticsDb.playerAttributes.coinsUsed += characterObject.GetHandlingPrice();
 
             Character.Instance.m_labelCurrency.UpdateLabel(OG.db.Game.Currency+"");
 
@@ -341,11 +340,10 @@ public class SResultsPopup : OPopupScene
         if (button.m_buttonId == "btn_break" && Character.Instance.m_listCars[OG.db.Game.CharacterChosen].CanAffordUpgrade(CAR_UPGRADE_TYPE.BREAK))
         {
             var characterObject = Character.Instance.m_listCars[OG.db.Game.CharacterChosen];
+            OG.analyticsDb.playerAttributes.coinsUsed += characterObject.GetBreakPrice();
             characterObject.UpgradeStat(CAR_UPGRADE_TYPE.BREAK);
             m_labelBreakLevel.UpdateLabel("LVL " + characterObject.breakUp_Count + "/20");
             m_labelBreakPrice.UpdateLabel(characterObject.GetBreakPrice());
-
-            OG.analyticsDb.playerAttributes.coinsUsed += characterObject.GetBreakPrice();
 
             Character.Instance.m_labelCurrency.UpdateLabel(OG.db.Game.Currency+"");
 
@@ -359,12 +357,12 @@ public class SResultsPopup : OPopupScene
         if (button.m_buttonId == "btn_speed" && Character.Instance.m_listCars[OG.db.Game.CharacterChosen].CanAffordUpgrade(CAR_UPGRADE_TYPE.SPEED))
         {
             var characterObject = Character.Instance.m_listCars[OG.db.Game.CharacterChosen];
+            OG.analyticsDb.playerAttributes.coinsUsed += characterObject.GetAccelerationPrice();
             characterObject.UpgradeStat(CAR_UPGRADE_TYPE.SPEED);
             m_labelSpeedLevel.UpdateLabel("LVL " + characterObject.acceUp_Count + "/20");
             m_labelSpeedPrice.UpdateLabel(characterObject.GetAccelerationPrice());
 
 
-            OG.analyticsDb.playerAttributes.coinsUsed += characterObject.GetAccelerationPrice();
 
             Character.Instance.m_labelCurrency.UpdateLabel(OG.db.Game.Currency+"");
 
@@ -423,6 +421,7 @@ public class SResultsPopup : OPopupScene
         {
             m_isRateUs = true;
             Singleton<OGAnalytics>.Instance.TagEventOnlyOnce("Rated Us");
+            Singleton<OGNativeAppStore>.Instance.onAppStoreCloseDelegate -= PerformStoreCloseProcess;
             Singleton<OGNativeAppStore>.Instance.onAppStoreCloseDelegate += PerformStoreCloseProcess;
             Singleton<OGNativeAppStore>.Instance.OpenDeviceAppStore("YOUR_IOS_APP_ID", "YOUR_ANDROID_BUNDLE_ID");
         }

@@ -1,7 +1,7 @@
 /*
  * Stand-in for the studio's cross-sell server: serves the mockserver/ folder (the cross-sell
- * config and one placeholder ad image per app) over HTTP on 127.0.0.1 at a free port, writing
- * its own address into the config's image URLs as it serves it.
+ * config and a portrait and a landscape placeholder ad image per app) over HTTP on 127.0.0.1 at
+ * a free port, writing its own address into the config's image URLs as it serves it.
  */
 using System;
 using System.IO;

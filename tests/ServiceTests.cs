@@ -29,6 +29,13 @@ public class ServiceTests
         Assert.Equal(CGAME_STATE.IDLE, game.Character.m_eState);
         game.Run("wait 2");
         Assert.False(Object.FindObjectOfType<OGCrossSellPrefabScript>().adCanvas.activeSelf);
+
+        // A landscape app caches the landscape images.
+        Singleton<OGCrossSell>.Instance.ClearData();
+        Singleton<OGCrossSell>.Instance.Init(GameCloudConfigModel.Sku, Object.FindObjectOfType<OGRoot>().m_crossSellServerHost, OGCrossSell.EnvironmentLive, false);
+        game.Run("wait 0.1");
+        Assert.True(File.Exists(Game.Data("CrossSell/landscape_eskimo.png")));
+        Assert.False(File.Exists(Game.Data("CrossSell/portrait_eskimo.png")));
     }
 
     [Fact]

@@ -31,10 +31,12 @@ namespace UnityEngine
     {
         public static IntPtr GetMethodID(IntPtr clazz, string name, string sig) { throw AndroidJavaObject.NoDevice(); }
         public static IntPtr CallObjectMethod(IntPtr obj, IntPtr methodID, jvalue[] args) { throw AndroidJavaObject.NoDevice(); }
+        public static void DeleteLocalRef(IntPtr obj) { throw AndroidJavaObject.NoDevice(); }
     }
 
     public static class AndroidJNIHelper
     {
         public static jvalue[] CreateJNIArgArray(object[] args) { throw AndroidJavaObject.NoDevice(); }
+        public static void DeleteJNIArgArray(object[] args, jvalue[] jniArgs) { throw AndroidJavaObject.NoDevice(); }
     }
 }

@@ -126,8 +126,10 @@ namespace UnityEngine
     {
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
         {
-            return new Sprite { name = texture.name };
+            return new Sprite { name = texture.name, texture = texture };
         }
+
+        public Texture2D texture { get; private set; }
     }
 
     public enum TextureFormat { RGB24 }
