@@ -70,23 +70,23 @@ public class CLevelIntersection : MonoBehaviour {
             foreach (CLevelIntersectionCar r in l.m_listObject)
             {
 
-                float c = r.GetComponent<CLevelIntersectionCar>().m_direction;
-                if (r.GetComponent<CLevelIntersectionCar>().GetComponent<CTrain>() == null)
+                float currentDirection = r.m_direction;
+                if (r.GetComponent<CTrain>() == null)
                 {
-                    if (c <= 20 && l.direction * speed * SPEED_DIR >= 4)
+                    if (currentDirection <= 20 && l.direction * speed * SPEED_DIR >= 4)
                     {
-                        r.GetComponent<CLevelIntersectionCar>().m_direction = 4;
-                    } else if (c <= 20 && l.direction * speed * SPEED_DIR <= -4)
+                        r.m_direction = 4;
+                    } else if (currentDirection <= 20 && l.direction * speed * SPEED_DIR <= -4)
                     {
-                        r.GetComponent<CLevelIntersectionCar>().m_direction = -4;
+                        r.m_direction = -4;
                     }
                     else
                     {
-                        r.GetComponent<CLevelIntersectionCar>().m_direction = l.direction * speed * SPEED_DIR;
+                        r.m_direction = l.direction * speed * SPEED_DIR;
                     }
                 }else
                 {
-                    r.GetComponent<CLevelIntersectionCar>().m_direction = l.direction * speed * SPEED_DIR;
+                    r.m_direction = l.direction * speed * SPEED_DIR;
                 }
 
                 r.SetValues(m_sortingLayer, l.direction * speed);

@@ -99,7 +99,7 @@ public class CLevelManager : MonoBehaviour {
     }
     public void InstantiateLevel(int count)
     {
-        int score = (int)OG.db.Game.BestScore;
+        int score = OG.db.Game.BestScore;
        for (int x = 0; x < count; x++)
         {
 			if (m_currentIndex % 20 == 0)
@@ -241,26 +241,26 @@ public class CLevelManager : MonoBehaviour {
                         break;
                 }
             }
-            int rand1 = 0;
+            int spawnIndex = 0;
             
             
             
             
-             rand1 = (int)listDifficulty[m_currentIndex % listDifficulty.Count].lanetype;
+             spawnIndex = (int)listDifficulty[m_currentIndex % listDifficulty.Count].lanetype;
             
 
-            GameObject a1;
+            GameObject spawnedPiece;
             if(m_currentIndex > 10 && m_currentIndex % 20 == 0)
             {
-                a1 = Singleton<OObjectMgr>.Instance.Spawn2D(m_listToSpawn[6].name, new Vector2(0, m_currentHeight));
+                spawnedPiece = Singleton<OObjectMgr>.Instance.Spawn2D(m_listToSpawn[6].name, new Vector2(0, m_currentHeight));
             }
             else {
-                a1 = Singleton<OObjectMgr>.Instance.Spawn2D(m_listToSpawn[rand1].name, new Vector2(0, m_currentHeight));
+                spawnedPiece = Singleton<OObjectMgr>.Instance.Spawn2D(m_listToSpawn[spawnIndex].name, new Vector2(0, m_currentHeight));
             }
 
-            float speed = Mathf.FloorToInt((int)(m_currentIndex / listDifficulty.Count)) * 0.08f;
-            CLevelIntersection target = a1.GetComponent<CLevelIntersection>();
-            a1.transform.position = 
+            float speed = Mathf.FloorToInt(m_currentIndex / listDifficulty.Count) * 0.08f;
+            CLevelIntersection target = spawnedPiece.GetComponent<CLevelIntersection>();
+            spawnedPiece.transform.position = 
                  new Vector2(
                     target.m_width
                     , m_currentHeight
@@ -268,14 +268,14 @@ public class CLevelManager : MonoBehaviour {
 
 
 
-            a1.transform.eulerAngles = new Vector3(0, 0, 30);
+            spawnedPiece.transform.eulerAngles = new Vector3(0, 0, 30);
             target.Reset(0.8f + speed, listDifficulty[m_currentIndex % listDifficulty.Count].lanespeed);
 
 
 
             m_currentHeight += target.m_height;
             m_currentIndex++;
-            if (m_currentLevel < (Mathf.FloorToInt((int)(m_currentIndex / listDifficulty.Count)) + 1))
+            if (m_currentLevel < (Mathf.FloorToInt(m_currentIndex / listDifficulty.Count) + 1))
             {
                 m_currentLevel++;
                 m_labelLevel.UpdateLabel("LEVEL " + m_currentLevel);
