@@ -612,8 +612,7 @@ public class Character : MonoBehaviour
 
         OG.analyticsDb.gameAttributes.lastScore = m_currentScore;
 
-        int currentXP = OG.analyticsDb.playerAttributes.coinsEarned + OG.db.ThisRoundCurrency;
-        OG.analyticsDb.playerAttributes.coinsEarned = currentXP;
+        OG.analyticsDb.playerAttributes.coinsEarned += OG.db.ThisRoundCurrency;
         OG.analyticsDb.gameAttributes.lastCoinEarned = OG.db.ThisRoundCurrency;
         OG.analyticsDb.gameAttributes.lastCharacterUsed = OG.db.Game.CharacterChosen;
 

@@ -176,7 +176,7 @@ public class GameManager : MonoBehaviour {
 		if(m_currentTime > 0) {
 			m_currentTime -= Time.deltaTime;
 
-			m_labelTimer.UpdateLabel("" + m_currentTime.ToString("0"));
+			m_labelTimer.UpdateLabel(m_currentTime.ToString("0"));
 			m_objectTimer.transform.localScale = new Vector3(0.8f * (m_currentTime / m_maxTime), 0.8f, 0.8f);
 
 			if(0.8f * (m_currentTime / m_maxTime) < 0.01f) {
@@ -332,7 +332,7 @@ public class GameManager : MonoBehaviour {
 		m_didSuggest = false;
 
 
-		m_labelTimer.UpdateLabel("" + m_currentTime.ToString("0"));
+		m_labelTimer.UpdateLabel(m_currentTime.ToString("0"));
 		m_currentShape = m_listShapes[m_currentShapeIndex % m_listShapes.Count];
 		
 		m_currentDifferentIndex = -1;

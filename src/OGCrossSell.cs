@@ -116,7 +116,7 @@ public class OGCrossSell : Singleton<OGCrossSell>, IOGCrossSell
         }
 
         // Load Ad image to sprite and return selected Cs App
-        bool b = true;
+        bool canShowAd = true;
         selectedCsApp = LoadAdImageFromDisk();
 
         // Check for a valid UI components and an image is pending to be shown based on our priority configuration.
@@ -148,25 +148,25 @@ public class OGCrossSell : Singleton<OGCrossSell>, IOGCrossSell
         if (uiAdImage == null)
         {
             errorMsg += "GameObject provided does not have an Image component.";
-            b = false;
+            canShowAd = false;
         }
         if (config == null)
         {
             errorMsg += "Cross Sell Config not loaded, probably not downloaded yet.";
-            b = false;
+            canShowAd = false;
         }
         if (crossableCsApps == null)
         {
             errorMsg += "No available ad to display. Priority list is empty for [ " + ourSku + " ].";
-            b = false;
+            canShowAd = false;
         }
         if (selectedCsApp == null)
         {
             errorMsg += "No available ad to display. Check Priority List in log.";
-            b = false;
+            canShowAd = false;
         }
 
-        if (b == false)
+        if (canShowAd == false)
         {
             if(Debug.isDebugBuild && enableLogging)
             {
@@ -204,7 +204,7 @@ public class OGCrossSell : Singleton<OGCrossSell>, IOGCrossSell
             }
         }
 
-        return b;
+        return canShowAd;
 
     }
 
@@ -387,8 +387,7 @@ public class OGCrossSell : Singleton<OGCrossSell>, IOGCrossSell
     private void
         LoadDb()
     {
-        System.Object obj = OGDatastore.Instance.GetModel<OGCrossSellDb>();
-        db = obj as OGCrossSellDb;
+        db = OGDatastore.Instance.GetModel<OGCrossSellDb>() as OGCrossSellDb;
 
         while (db.dbCrossSellDsVersion < AppCrossSellDsVersion)
         {

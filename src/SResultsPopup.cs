@@ -131,8 +131,7 @@ public class SResultsPopup : OPopupScene
             if (m_randomEarn == 1 )
             {
                 m_randomEarn = 2;
-                bool b = OG.db.Game.isGiveRateUsBouns;
-                if (b)
+                if (OG.db.Game.isGiveRateUsBouns)
                     m_randomEarn = 0;
             }
             else
@@ -141,8 +140,7 @@ public class SResultsPopup : OPopupScene
             }
         }else{
             
-            bool b = OG.db.Game.isGiveRateUsBouns;
-            if ( b )
+            if ( OG.db.Game.isGiveRateUsBouns )
                 m_randomEarn = 0; // ad
             else
                 m_randomEarn = 1;
