@@ -11,15 +11,15 @@ public class OButton : MonoBehaviour
     protected virtual void OnMouseDown()
     {
         MonoBehaviour scene = FindScene();
-        if (scene is OPopupScene) ((OPopupScene)scene).OnButtonDown(this);
-        else if (scene is OGameScene) ((OGameScene)scene).OnButtonDown(this);
+        if (scene is OPopupScene popup) popup.OnButtonDown(this);
+        else if (scene is OGameScene gameScene) gameScene.OnButtonDown(this);
     }
 
     protected virtual void OnMouseUp()
     {
         MonoBehaviour scene = FindScene();
-        if (scene is OPopupScene) ((OPopupScene)scene).OnButtonUp(this);
-        else if (scene is OGameScene) ((OGameScene)scene).OnButtonUp(this);
+        if (scene is OPopupScene popup) popup.OnButtonUp(this);
+        else if (scene is OGameScene gameScene) gameScene.OnButtonUp(this);
     }
 
     MonoBehaviour FindScene()
