@@ -19,6 +19,12 @@ public class PopupTests
         return new[] { "btn_handling", "btn_break", "btn_speed" }.Single(id => Host.SceneObjects.Any(go => go.name == id && go.activeInHierarchy));
     }
 
+    static string OfferedLevel(Game game)
+    {
+        string upgrade = OfferedUpgrade(game);
+        return game.Label(upgrade == "btn_handling" ? "TurningLevel" : upgrade == "btn_break" ? "BreakLevel" : "SpeedLevel");
+    }
+
     [Fact]
     public void ResultsShowLevelsOneUpgradeAndANewBestThenPlayAgain()
     {
@@ -26,7 +32,7 @@ public class PopupTests
         Assert.Equal("SResultsPopup", game.Popup);
         Assert.Single(game.Scene.Results.m_listButtonsUpgrades.Where(go => go.activeSelf));
         Assert.Single(game.Scene.Results.m_listButtonsEarn.Where(go => go.activeSelf));
-        Assert.StartsWith("LVL 0/20", game.Label(OfferedUpgrade(game) == "btn_handling" ? "TurningLevel" : OfferedUpgrade(game) == "btn_break" ? "BreakLevel" : "SpeedLevel"));
+        Assert.StartsWith("LVL 0/20", OfferedLevel(game));
         Assert.Equal("NEW BEST " + OG.db.Game.BestScore, game.Label("m_labelNewBest"));
 
         Singleton<OGCrossSell>.Instance.ClearData();
@@ -132,7 +138,7 @@ public class PopupTests
 
         game.Run("key escape");
         Assert.Equal("SResultsPopup", game.Popup);
-        Assert.StartsWith("LVL 0/20", game.Label(OfferedUpgrade(game) == "btn_handling" ? "TurningLevel" : OfferedUpgrade(game) == "btn_break" ? "BreakLevel" : "SpeedLevel"));
+        Assert.StartsWith("LVL 0/20", OfferedLevel(game));
         game.Run("wait 1", "tap btn_play", "wait 1");
         Assert.True(game.Character.m_listCars[1].sprite.activeSelf);
         Assert.False(game.Character.m_listCars[0].sprite.activeSelf);
